@@ -99,13 +99,13 @@ public class Equip
         }
         if (prefab != null && parent != null)
         {
+            // A new hat, glasses or neck item replaces the one worn in its slot.
+            if (m_Slots[(int)eSlot] != null) UnityEngine.Object.Destroy(m_Slots[(int)eSlot]);
             switch (eSlot)
             {                
                 case ESlot.Glasses:
                 case ESlot.Hat:
-                    // An existing hat or glasses instance is reused, so equipping a second item in
-                    // the same slot keeps the first model.
-                    if (m_Slots[(int)eSlot] == null) m_Slots[(int)eSlot] = GameObject.Instantiate(prefab, parent.position, parent.rotation) as GameObject;
+                    m_Slots[(int)eSlot] = GameObject.Instantiate(prefab, parent.position, parent.rotation) as GameObject;
                     Transform newItem = m_Slots[(int)eSlot].transform;                    
                     newItem.parent = parent;
                     break;
@@ -214,7 +214,7 @@ public class Equip
     }
 
     /// <summary>
-    /// Holds a copy of the outfit worn before the last clothes change, so taking clothes off
+    /// Holds a copy of the outfit worn before the first clothes change, so taking clothes off
     /// restores it.
     /// </summary>
     private Dictionary<ESlot, SkinnedMeshRenderer> meshDic = new Dictionary<ESlot, SkinnedMeshRenderer>();
@@ -249,10 +249,9 @@ public class Equip
                     // Both renderers come from inactive copies, so they can be read without
                     // showing on screen.
                     var clothesMeshRenderer = copyFromGameObject(prefab);
-                    var currentMeshRenderer = copyFromGameObject(targetMeshRenderer.gameObject);
-                    // Overwritten on every change: after two equips the saved outfit is the first
-                    // item, not the original clothes.
-                    meshDic[eSlot] = currentMeshRenderer;
+                    // Saved once, so later changes keep the dog's own outfit to go back to.
+                    if (!meshDic.ContainsKey(eSlot))
+                        meshDic[eSlot] = copyFromGameObject(targetMeshRenderer.gameObject);
                     if (clothesMeshRenderer != null)
                     {
                         change(targetMeshRenderer, clothesMeshRenderer);
@@ -390,8 +389,8 @@ public class Equip
                         UnityEngine.Object.Destroy(m_Slots[(int)eSlot]);
                     break;
                 case ESlot.CollarPendant:
-                    if (m_Slots[(int)eSlot] != null)
-                        UnityEngine.Object.Destroy(m_Slots[(int)eSlot]);
+                    // The pendant lives in the collar's renderer; Attach's removal path hides it.
+                    Attach(prefab, eSlot, takeOff);
                     break;
             }
         }
