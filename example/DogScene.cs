@@ -66,13 +66,12 @@ public static class DogScene
         return node;
     }
 
-    static SkinnedMeshRenderer Renderer(Transform node, string mesh, Transform[] bones, params string[] materials)
+    static void Renderer(Transform node, string mesh, Transform[] bones, params string[] materials)
     {
         SkinnedMeshRenderer renderer = node.gameObject.AddComponent<SkinnedMeshRenderer>();
         renderer.sharedMesh = new Mesh { name = mesh };
         renderer.bones = bones;
         renderer.sharedMaterials = materials.Select(m => new Material { name = m }).ToArray();
-        return renderer;
     }
 
     /// <summary>
