@@ -34,6 +34,8 @@ public class Equip
 
     GameObject[] m_Slots;
     Transform[] m_slotParent;
+    // Take-offs per slot, so an equip whose asset loads after a take-off of its slot is dropped.
+    int[] m_TakeOffCount = new int[(int)ESlot.MaxSlotCount];
 
     static string default_collarSlot = "collar";
     static string default_clothesSlot = "polySurface39";
@@ -353,11 +355,13 @@ public class Equip
     void takeOn(EquipLib.IEquipVO itemvo, ESlot eSlot, bool takeOff = false)
     {
         // Loading is asynchronous, so equips are applied in the order their assets finish loading,
-        // not the order of calls.
+        // not the order of calls; a take-off of the slot during the load cancels this equip.
+        int takeOffCount = m_TakeOffCount[(int)eSlot];
         AssetBundleManager.StartCoroutine(this.AsyncLoadObj<UnityEngine.GameObject>(itemvo.bundle, itemvo.prefab, (obj) =>
         {               
             UnityEngine.GameObject asset = obj;
-            Attach(asset, eSlot, takeOff);
+            if (takeOffCount == m_TakeOffCount[(int)eSlot])
+                Attach(asset, eSlot, takeOff);
         }));
     }
 
@@ -369,6 +373,7 @@ public class Equip
         //当需要脱掉的为空
         if (prefab == null && takeOff)
         {
+            m_TakeOffCount[(int)eSlot]++;
             switch (eSlot)
             {
                 case ESlot.Glasses:
