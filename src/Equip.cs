@@ -77,9 +77,9 @@ public class Equip
                 return tran;
             }
 
-            Transform tran1 = FindChild(tran, searchName);
-            if (tran1 != null)
-                return tran1;
+            Transform found = FindChild(tran, searchName);
+            if (found != null)
+                return found;
         }
 
         return null;
@@ -132,11 +132,11 @@ public class Equip
                             // mesh expects.
                             foreach (Transform bone in itemRenderer.bones)
                             {
-                                foreach (Transform bone2 in targetMeshRenderer.bones)
+                                foreach (Transform targetBone in targetMeshRenderer.bones)
                                 {
-                                    if (bone2.name != bone.name)
+                                    if (targetBone.name != bone.name)
                                         continue;
-                                    bones.Add(bone2);
+                                    bones.Add(targetBone);
                                     break;
                                 }
                             }
@@ -148,11 +148,11 @@ public class Equip
                             // keeps world pose and would otherwise change these values.
                             Vector3 localPos = m_Slots[(int)eSlot].transform.localPosition;
                             Quaternion localRot = m_Slots[(int)eSlot].transform.localRotation;
-                            Vector3 locaslScale = m_Slots[(int)eSlot].transform.localScale;
+                            Vector3 localScale = m_Slots[(int)eSlot].transform.localScale;
                             m_Slots[(int)eSlot].transform.parent = m_slotParent[(int)eSlot].parent;
                             m_Slots[(int)eSlot].transform.localPosition = localPos;
                             m_Slots[(int)eSlot].transform.localRotation = localRot;
-                            m_Slots[(int)eSlot].transform.localScale = locaslScale;
+                            m_Slots[(int)eSlot].transform.localScale = localScale;
 
                             SkinnedMeshRenderer tempRendder = m_Slots[(int)eSlot].transform.GetComponent<SkinnedMeshRenderer>();
                             tempRendder.bones = bones.ToArray();
@@ -162,13 +162,13 @@ public class Equip
                     UnityEngine.Object.Destroy(tempObject);
                     break;
                 case ESlot.CollarPendant:
-                    GameObject tempObject2 = GameObject.Instantiate(prefab, parent.position, parent.rotation) as UnityEngine.GameObject;
-                    if (tempObject2 != null)
+                    GameObject pendantObject = GameObject.Instantiate(prefab, parent.position, parent.rotation) as UnityEngine.GameObject;
+                    if (pendantObject != null)
                     {
                         // The pendant is not kept as a separate object: its mesh, bones and
                         // materials overwrite the collar renderer under the neck slot.
                         var neckMeshRenderer = m_slotParent[(int)eSlot].FindChild(default_collarSlot).GetComponent<SkinnedMeshRenderer>();
-                        var itemMeshRenderer = tempObject2.transform.GetComponentInChildren<SkinnedMeshRenderer>();
+                        var itemMeshRenderer = pendantObject.transform.GetComponentInChildren<SkinnedMeshRenderer>();
 
                         if (itemMeshRenderer != null)
                         {
@@ -192,7 +192,7 @@ public class Equip
                         // Re-shows the neck node that a previous removal hid.
                         parent.gameObject.SetActive(true);
                     }
-                    UnityEngine.Object.Destroy(tempObject2);
+                    UnityEngine.Object.Destroy(pendantObject);
                     break;
             }
         }
