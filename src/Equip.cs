@@ -108,8 +108,7 @@ public class Equip
                 case ESlot.Glasses:
                 case ESlot.Hat:
                     m_Slots[(int)eSlot] = GameObject.Instantiate(prefab, parent.position, parent.rotation) as GameObject;
-                    Transform newItem = m_Slots[(int)eSlot].transform;                    
-                    newItem.parent = parent;
+                    m_Slots[(int)eSlot].transform.parent = parent;
                     break;
                 case ESlot.Clothes:
                     SkinnedMeshRenderer targetMeshRendererClothes = m_slotParent[(int)eSlot].transform.GetComponent<SkinnedMeshRenderer>();
@@ -154,8 +153,7 @@ public class Equip
                             m_Slots[(int)eSlot].transform.localRotation = localRot;
                             m_Slots[(int)eSlot].transform.localScale = localScale;
 
-                            SkinnedMeshRenderer tempRendder = m_Slots[(int)eSlot].transform.GetComponent<SkinnedMeshRenderer>();
-                            tempRendder.bones = bones.ToArray();
+                            itemRenderer.bones = bones.ToArray();
                             m_Slots[(int)eSlot].SetActive(true);
                         }
                     }
@@ -347,8 +345,7 @@ public class Equip
         }
         else if (itemvo != null)
         {
-            string name = itemvo.name9;
-            Debug.LogWarning("Can't equip \"" + name + "\" because it doesn't specify an item slot");
+            Debug.LogWarning("Can't equip \"" + itemvo.name9 + "\" because it doesn't specify an item slot");
         }      
     }
 
@@ -359,9 +356,8 @@ public class Equip
         int takeOffCount = m_TakeOffCount[(int)eSlot];
         AssetBundleManager.StartCoroutine(this.AsyncLoadObj<UnityEngine.GameObject>(itemvo.bundle, itemvo.prefab, (obj) =>
         {               
-            UnityEngine.GameObject asset = obj;
             if (takeOffCount == m_TakeOffCount[(int)eSlot])
-                Attach(asset, eSlot, takeOff);
+                Attach(obj, eSlot, takeOff);
         }));
     }
 
